@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Agilent.B1500.License.ServiceInterface;
 using Xunit;
 
 namespace Agilent.B1500.License.ServiceInterface.Tests
@@ -19,7 +18,7 @@ namespace Agilent.B1500.License.ServiceInterface.Tests
 			return (T)serializer.ReadObject(stream);
 		}
 
-		// job 1: describe a feature
+		// describe a feature
 		[Fact]
 		public void FeatureDescriptorDefaultsComparesClonesAndWritesXmlWithoutLicensed()
 		{
@@ -44,7 +43,7 @@ namespace Agilent.B1500.License.ServiceInterface.Tests
 			Assert.Equal(("N1", "B1500A", "other", false), (read[0].Name, read[0].Model, read[0].Description, read[0].Licensed));
 		}
 
-		// job 2: collect features
+		// collect features
 		[Fact]
 		public void FeatureDescriptorSetAddsRejectsNullAndRepeatedNamesAndClears()
 		{
@@ -66,7 +65,7 @@ namespace Agilent.B1500.License.ServiceInterface.Tests
 			Assert.False(set.Contains(n1));
 		}
 
-		// job 4: report a license error in words
+		// report a license error in words
 		[Fact]
 		public void EachExceptionGivesItsNlsMessageWithItsValues()
 		{
@@ -90,7 +89,7 @@ namespace Agilent.B1500.License.ServiceInterface.Tests
 			}
 		}
 
-		// job 5: carry a license error or a feature set across a process boundary
+		// carry a license error or a feature set across a process boundary
 		[Fact]
 		public void ExceptionsKeepTheirValuesAndMessageAcrossSerialization()
 		{
@@ -125,7 +124,7 @@ namespace Agilent.B1500.License.ServiceInterface.Tests
 			Assert.False(read[1].Licensed);
 		}
 
-		// job 6: keep the cause
+		// keep the cause
 		[Fact]
 		public void LicenseFileInstallationFailureKeepsItsCause()
 		{
