@@ -1,4 +1,3 @@
-using System;
 using System.Resources;
 
 namespace Agilent.B1500.Nls
